@@ -70,9 +70,10 @@ public static class Physics
     public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
     {
         hit = default;
+        direction = direction.normalized;
         foreach (var c in Active<Collider>().Where(c => !c.isTrigger && !c.Overlaps(origin, Vector3.zero)))
         {
-            float distance = c.Distance(origin, direction.normalized);
+            float distance = c.Distance(origin, direction);
             if (distance <= maxDistance && (hit.collider == null || distance < hit.distance)) hit = new RaycastHit { collider = c, distance = distance };
         }
         return hit.collider != null;
