@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 const float dt = 0.02f;
 
 new GameObject().AddComponent<launcher>();
-Gamepad.current = new Gamepad();
 Keyboard.current.anyKey.isPressed = true;
 Engine.Frame(dt);
 Keyboard.current.anyKey.isPressed = false;
@@ -27,6 +26,7 @@ for (int i = 0; i < 5000 && !game.gameOverPanel.activeSelf; i++)
     seen = Show(seen);
 }
 
+ship.SendMessage("OnAccelerate", new InputValue(0f));
 ship.SendMessage("OnRestart", new InputValue(1f));
 Console.WriteLine("Restart sent");
 seen = Show("");

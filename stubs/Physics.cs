@@ -20,7 +20,7 @@ public class Rigidbody : Component
         else acceleration += force;
     }
     public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) => AddForce(force, mode);
-    public void AddTorque(Vector3 torque, ForceMode mode) => angularVelocity += mode == ForceMode.VelocityChange ? torque : torque * Time.deltaTime;
+    public void AddTorque(Vector3 torque, ForceMode mode) => angularVelocity += torque;
 
     internal void Step(float dt)
     {

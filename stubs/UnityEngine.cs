@@ -110,11 +110,9 @@ public class Transform : Component
         get => parentTransform;
         set
         {
-            var (p, r) = (position, rotation);
             parentTransform?.children.Remove(this);
             parentTransform = value;
             value?.children.Add(this);
-            (position, rotation) = (p, r);
         }
     }
     public Vector3 position

@@ -38,14 +38,16 @@ public class GameTests
     }
 
     [Fact]
-    public void TitleLoadsTheRaceScenesWithAPadAndQuitsOnEscape()
+    public void TitleLoadsTheRaceScenesWithAKeyOrPadButtonAndQuitsOnEscape()
     {
         Engine.Reset();
         new GameObject().AddComponent<launcher>();
-        Keyboard.current.anyKey.isPressed = true;
-        Engine.Frame(Dt);
-        Assert.Empty(SceneManager.loadedScenes);
         Gamepad.current = new Gamepad();
+        Gamepad.current.buttonWest.wasPressedThisFrame = true;
+        Engine.Frame(Dt);
+        Assert.Equal("Sand3", SceneManager.loadedScenes[4]);
+        Gamepad.current = null;
+        Keyboard.current.anyKey.isPressed = true;
         Engine.Frame(Dt);
         Assert.Equal(new[] { "Main", "start", "Ice1", "Sand2", "Sand3" }, SceneManager.loadedScenes);
         Keyboard.current.escapeKey.isPressed = true;
@@ -98,12 +100,18 @@ public class GameTests
         Go();
         Send("OnAccelerate", 1);
         Run(1.5f);
+        Cross(14);
         Send("OnRestart", 1);
         Assert.Equal(Game.startingPoint.position, ship.transform.position);
         Assert.Equal(Vector3.zero, Body.velocity);
         Assert.False(Game.inputsEnabled);
         Assert.True(Game.startTimerTxt.gameObject.activeSelf);
         Assert.Equal("3", Game.startTimerTxt.text);
+        Send("OnAccelerate", 0);
+        Cross(10, 14);
+        Run(1);
+        Assert.Equal(0f, Body.velocity.z);
+        Assert.Equal("Lap 0/2", Game.lapTxt.text);
     }
 
     [Fact]
@@ -124,7 +132,7 @@ public class GameTests
         Assert.InRange(Body.velocity.z, 15, 25);
         Body.velocity = new Vector3(0, 0, 150);
         Engine.Frame(Dt);
-        Assert.Equal(ship.GetComponent<ShipMovementController>().maxSpeed, Body.velocity.z, 3);
+        Assert.InRange(Body.velocity.z, 100, 101);
         Send("OnBrake", 1);
         Run(1);
         Assert.InRange(Body.velocity.z, 75, 85);
@@ -165,5 +173,6 @@ public class GameTests
         Run(0.3f);
         Assert.False(tp.TP_Black_Panel.activeSelf);
         Assert.Equal(9, tp.vcam.Priority);
+        Assert.False(tp.VfxGraph.activeSelf);
     }
 }

@@ -77,6 +77,7 @@ public class GameManager : MonoBehaviour
         lapTxt.gameObject.SetActive(false);
 
         lap = -1;
+        lastStartLineValue = 1;
         inputsEnabled = false;
 
         player.transform.position = startingPoint.position;

@@ -20,7 +20,7 @@ public class ShipMovementController : MonoBehaviour
         accelerationPerSec = maxSpeed / timeToMaxSpeed;
     }//start
 
-    void Update()
+    void FixedUpdate()
     {
         //rotation
         Vector3 torqueVec = transform.up * torque * direction * Time.deltaTime;
@@ -39,24 +39,24 @@ public class ShipMovementController : MonoBehaviour
         float skidAmount = Vector3.Dot(planarVelocity, transform.right);
 
         rigidbody.AddForce(-transform.right * skidAmount, ForceMode.Acceleration);
-    }//Update
+    }//FixedUpdate
 
     #region Inputs
     void OnSteer(InputValue value)
     {
-        if (GameManager.Instance.inputsEnabled == false) { return; }
+        if (GameManager.Instance.inputsEnabled == false) { direction = 0; return; }
         direction = value.Get<float>();
     }
 
     void OnAccelerate(InputValue value)
     {
-        if (GameManager.Instance.inputsEnabled == false) { return; }
+        if (GameManager.Instance.inputsEnabled == false) { acceleration = 0; return; }
         acceleration = value.Get<float>() * accelerationPerSec;
     }
 
     void OnBrake(InputValue value)
     {
-        if (GameManager.Instance.inputsEnabled == false) { return; }
+        if (GameManager.Instance.inputsEnabled == false) { acceleration = 0; return; }
         acceleration = -value.Get<float>() * accelerationPerSec;
     }
 

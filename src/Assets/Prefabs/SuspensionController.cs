@@ -35,7 +35,7 @@ public class SuspensionController : MonoBehaviour
 
     }//start
 
-    void Update()
+    void FixedUpdate()
     {
         rigidbody.centerOfMass = initialCenterOfMass + centerOfMassOffset;
 
@@ -84,7 +84,7 @@ public class SuspensionController : MonoBehaviour
 
             prevSuspensionPos[i] = suspensionPoints[i].position;
         }//for i
-    }//update
+    }//FixedUpdate
 
     //gets the hit info for a certain transform
     RaycastHit GetHitPoint(Transform point)

@@ -69,7 +69,7 @@ public class TpManager : MonoBehaviour
         vcam.Priority = 9;
 
         TP_Black_Panel.SetActive(false);
-        VfxGraph.SetActive(true);
+        VfxGraph.SetActive(false);
     }
 
     #region UI Coroutines

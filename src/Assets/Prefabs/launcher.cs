@@ -8,12 +8,11 @@ public class launcher : MonoBehaviour
     {
         // access the joypad
         var gamepad = UnityEngine.InputSystem.Gamepad.current;
-        if (gamepad == null) { return; } // return early if no gamepad is connected.
 
         // Escape to Quit
         if (Keyboard.current.escapeKey.isPressed) Application.Quit();
 
-        if (Keyboard.current.anyKey.isPressed || gamepad.buttonSouth.wasPressedThisFrame || gamepad.buttonEast.wasPressedThisFrame || gamepad.buttonNorth.wasPressedThisFrame || gamepad.buttonWest.wasPressedThisFrame )
+        if (Keyboard.current.anyKey.isPressed || gamepad != null && (gamepad.buttonSouth.wasPressedThisFrame || gamepad.buttonEast.wasPressedThisFrame || gamepad.buttonNorth.wasPressedThisFrame || gamepad.buttonWest.wasPressedThisFrame))
         {	
             SceneManager.LoadScene("Main");
             SceneManager.LoadScene("start", LoadSceneMode.Additive);
