@@ -29,7 +29,7 @@ public class SuspensionController : MonoBehaviour
         impactRatio = new float[suspensionPoints.Length];
         prevSuspensionPos = new Vector3[suspensionPoints.Length];
 
-        for(int i = 0; i < suspensionPoints.Length; i++){;
+        for(int i = 0; i < suspensionPoints.Length; i++){
             prevSuspensionPos[i] = suspensionPoints[i].position;
         }//for
 

@@ -52,7 +52,7 @@ public class TpManager : MonoBehaviour
         //panel off
         yield return changePanelColor(panelImg, Color.black, Color.white, 0.25f);
 
-        Instance.leaveTp();
+        leaveTp();
 
         yield return null;
     }//startTeleportation

@@ -7,7 +7,7 @@ public class launcher : MonoBehaviour
     void FixedUpdate()
     {
         // access the joypad
-        var gamepad = UnityEngine.InputSystem.Gamepad.current;
+        var gamepad = Gamepad.current;
 
         // Escape to Quit
         if (Keyboard.current.escapeKey.isPressed) Application.Quit();
