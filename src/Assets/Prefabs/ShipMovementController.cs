@@ -26,8 +26,8 @@ public class ShipMovementController : MonoBehaviour
         Vector3 torqueVec = transform.up * torque * direction * Time.deltaTime;
         rigidbody.AddTorque(torqueVec, ForceMode.VelocityChange);       
         //acceleration
-        Vector3 prevPlanarVelocity = new Vector3(transform.forward.x, 0, transform.forward.z);
-        rigidbody.AddForce(prevPlanarVelocity * acceleration, ForceMode.Acceleration);
+        Vector3 planarForward = new Vector3(transform.forward.x, 0, transform.forward.z);
+        rigidbody.AddForce(planarForward * acceleration, ForceMode.Acceleration);
         //velocity limit
         Vector3 planarVelocity = new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z);
         if (planarVelocity.magnitude > maxSpeed)
