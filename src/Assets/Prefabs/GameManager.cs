@@ -93,7 +93,7 @@ public class GameManager : MonoBehaviour
 
         float countdownDuration = 3f;
         float t = 0;
-        launchTimer = 3f;
+        launchTimer = countdownDuration;
         
         startTimerTxt.gameObject.SetActive(true);
         startTimerTxt.text = "";
